@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Empty component; only its presence on an object can matter.
+/// </summary>
+public class EndSliceController : MonoBehaviour 
+{
+}

@@ -1,0 +1,44 @@
+using UnityEngine;
+
+public class OptionScreen : ScreenBase {
+
+    public UILabel lblLanguage;
+
+    override public void OnActive()
+    {
+        base.OnActive();
+        UpdateLanguage();
+    }
+
+    public void OnCloseClick()
+    {
+        ScreenManager.Instance.SetScreen(GAME_SCREEN.StartScreen);
+    }
+
+    public void OnNextClick()
+    {
+        // Cycles through every ELanguage value. This assumes the values are contiguous from 0.
+        System.Array arr = System.Enum.GetValues(typeof(ELanguage));
+        int max = arr.Length;
+        int lang = (int)GameManager.Instance.Language;
+        int next_lang = (lang + 1) % max;
+        GameManager.Instance.SetLanguage((ELanguage)next_lang, true);
+        UpdateLanguage();
+    }
+
+    public void OnPrevClick()
+    {
+        System.Array arr = System.Enum.GetValues(typeof(ELanguage));
+        int max = arr.Length;
+        int lang = (int)GameManager.Instance.Language;
+        // Adding max keeps the result non-negative when going back from the first language.
+        int next_lang = (lang - 1 + max) % max;
+        GameManager.Instance.SetLanguage((ELanguage)next_lang, true);
+        UpdateLanguage();
+    }
+
+    public void UpdateLanguage()
+    {
+        lblLanguage.text = GameManager.LanguageTitles[GameManager.Instance.Language];
+    }
+}
