@@ -4,6 +4,7 @@ public enum MeshType
 {
     MESH,
     SPRITE,
+    MESH_BALL,
 }
 
 /// <summary>

@@ -192,9 +192,9 @@ public class GameManager : MonoBehaviour
     /// </summary>
     public void SaveResult()
     {
-        PlayerPrefs.SetString("ResultData", JsonMapper.ToJson(ListGroupLevelResults, true));
-        PlayerPrefs.SetString("ListMaxLevel", JsonMapper.ToJson(ListMaxLevels, true));
-        PlayerPrefs.SetString("UnlockedGroup", JsonMapper.ToJson(ListUnlockedGroups, true));
+        PlayerPrefs.SetString("ResultData", JsonMapper.ToJson(ListGroupLevelResults));
+        PlayerPrefs.SetString("ListMaxLevel", JsonMapper.ToJson(ListMaxLevels));
+        PlayerPrefs.SetString("UnlockedGroup", JsonMapper.ToJson(ListUnlockedGroups));
         PlayerPrefs.Save();
     }
 

@@ -6,7 +6,7 @@ public class ReflectController : SlicedObject {
     public override void SetMaterial()
     {
         base.SetMaterial();
-        if (MeshType == EMesh.MESH_BALL)
+        if (MeshType == MeshType.MESH_BALL)
         {
             // Only the ball mesh gets this material, and it replaces whatever the base class set.
             MeshRenderer mr = GetComponent<MeshRenderer>();

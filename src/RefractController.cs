@@ -6,7 +6,7 @@ public class RefractController : SlicedObject {
     public override void SetMaterial()
     {
         base.SetMaterial();
-        if (MeshType == EMesh.MESH_BALL)
+        if (MeshType == MeshType.MESH_BALL)
         {
             // Same as the reflect controller: only the ball mesh is overridden after the base
             // material is set.

@@ -1,0 +1,6 @@
+/// <summary>
+/// Address of a farm server; only its type is used here.
+/// </summary>
+public class AddressPort
+{
+}
