@@ -42,6 +42,9 @@ namespace UnityEngine
             PlayerPrefs.Open(prefsPath);
         }
 
+        /// <summary>Whether the game called Application.Quit.</summary>
+        public static bool HasQuit { get { return Application.isQuitting; } }
+
         /// <summary>Runs a thing on a later frame (the store stand-ins answer this way).</summary>
         internal static void Later(Action action) { later.Add(action); }
 
