@@ -96,6 +96,8 @@ public class ChonManChoiScreen : ScreenBase {
 
         Inited = true;
 
+        SetGroup(GameManager.Instance.SelectedGroupLevel);
+
         BackgroundMusicManager.Instance.UpdateMusic();
 
         lblStarCount.text = string.Format("{0}/{1}", GameManager.Instance.StarCount, GameManager.Instance.TotalStar);
