@@ -107,7 +107,7 @@ public static class Session
         {
             var label = widget as UILabel;
             if (label != null) Console.WriteLine("{0}label {1}: {2}", indent, PathOf(widget), label.text);
-            else Console.WriteLine("{0}sprite {1}{2}", indent, PathOf(widget), widget.alpha < 1 ? " alpha " + widget.alpha.ToString("0.##", CultureInfo.InvariantCulture) : "");
+            else Console.WriteLine("{0}sprite {1} ({2}){3}", indent, PathOf(widget), ((UISprite)widget).spriteName, widget.alpha < 1 ? " alpha " + widget.alpha.ToString("0.##", CultureInfo.InvariantCulture) : "");
         }
         foreach (UIButton button in root.GetComponentsInChildren<UIButton>())
             Console.WriteLine("{0}button {1}{2}", indent, PathOf(button), button.isEnabled ? "" : " (disabled)");
