@@ -60,6 +60,15 @@ public static class Play
         });
     }
 
+    /// <summary>Runs frames until the condition holds, for at most that many seconds.</summary>
+    public static string Until(Func<bool> condition, float seconds = 15)
+    {
+        return Capture(() =>
+        {
+            for (float t = 0; t < seconds && !condition(); t += Time.deltaTime) Host.Frame();
+        });
+    }
+
     public static T Find<T>(string name) where T : Component
     {
         return UnityEngine.Object.FindObjectsOfType<T>().First(c => c.name == name);
