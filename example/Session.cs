@@ -105,6 +105,7 @@ public static class Session
     {
         foreach (UIWidget widget in root.GetComponentsInChildren<UIWidget>())
         {
+            if (!widget.enabled) continue;
             var label = widget as UILabel;
             if (label != null) Console.WriteLine("{0}label {1}: {2}", indent, PathOf(widget), label.text);
             else Console.WriteLine("{0}sprite {1} ({2}){3}", indent, PathOf(widget), ((UISprite)widget).spriteName, widget.alpha < 1 ? " alpha " + widget.alpha.ToString("0.##", CultureInfo.InvariantCulture) : "");

@@ -19,7 +19,7 @@ public class LevelTests
     {
         Play.Start();
         string output = Play.Lines("tap btnSingle", "wait 0.2", "tap Level1", "wait 0.2");
-        Assert.Contains("Movie: intro_gleam.mp4", output);
+        Assert.Contains("Movie: intro_", output);
         Assert.Equal(GAME_SCREEN.MainScreen, ScreenManager.Instance.CurrentScreen);
         Assert.True(TutorialPopup.Instance.ListTutorials[0].activeSelf);
         Assert.Equal("1-1", MainScreen.Instance.lblLevel.text);

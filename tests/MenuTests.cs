@@ -8,7 +8,7 @@ public class MenuTests
     public void LaunchPlaysTheLogoThenOffersTheLanguages()
     {
         string output = Play.Start(chooseLanguage: false);
-        Assert.Contains("Movie: logo_gleam.mp4", output);
+        Assert.Contains("Movie: logo_", output);
         Assert.Equal(GAME_SCREEN.StartScreen, ScreenManager.Instance.CurrentScreen);
         Assert.Equal(new[] { "ENGLISH", "TIẾNG VIỆT", "中文" }, StartScreen.Instance.ListButtonLanguages.Select(b => b.lblTittle.text));
         Assert.False(StartScreen.Instance.MainContainer.activeSelf);

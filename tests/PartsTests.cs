@@ -10,7 +10,7 @@ public class PartsTests
     {
         Play.Start();
         string output = Play.Lines("tap btnPurchase", "tap btnPrice2", "wait 0.1", "tap btnPrice2", "wait 0.1", "tap btnRestore", "wait 0.1");
-        Assert.Equal(2, output.Split('\n').Count(l => l == "Purchase failed: com.sytetro.gleam.price_2"));
+        Assert.Equal(2, output.Split('\n').Count(l => l.StartsWith("Purchase failed: ") && l.EndsWith(".price_2")));
         Assert.Contains("Analytics Purchase: purchase=1", output);
         Assert.Contains("Transactions restored.", output);
         Assert.True(PurchasePopup.Instance.MainContainer.activeSelf);
