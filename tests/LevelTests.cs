@@ -36,7 +36,7 @@ public class LevelTests
         Play.Level(1, 1);
         Play.Lines("drag -1 1.7 1 1.7", "wait 0.5");
         Assert.NotNull(Piece("Mirror1"));
-        Play.Lines("drag -1 1 0 1", "wait 0.5");
+        Play.Lines("drag -1 1 0 1", "wait 0.5", "drag 2 2 3 3", "wait 0.5");
         Assert.NotNull(Piece("Mirror1"));
         Assert.Equal(0, Game.SliceCount);
 

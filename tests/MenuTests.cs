@@ -98,6 +98,10 @@ public class MenuTests
         Assert.Equal(GAME_SCREEN.ChonManChoiScreen, ScreenManager.Instance.CurrentScreen);
         Play.Lines("key escape");
         Assert.Equal(GAME_SCREEN.StartScreen, ScreenManager.Instance.CurrentScreen);
+        GameManager.Instance.SetLanguage(ELanguage.CHINESE, true);
+        Play.Lines("tap btnSingle", "wait 0.1");
+        Assert.Equal("第1章", Play.Label("lblTitle"));
+        Assert.Equal("初光", Play.Label("lblGroupName"));
     }
 
     [Fact]
