@@ -77,7 +77,6 @@ namespace UnityEngine
         public List<string> triggers = new List<string>();
 
         public void SetBool(string name, bool value) { bools[name] = value; }
-        public bool GetBool(string name) { bool v; return bools.TryGetValue(name, out v) && v; }
         public void SetTrigger(string name) { triggers.Add(name); }
     }
 
@@ -98,15 +97,13 @@ namespace UnityEngine
         public float volume = 1;
         public float time;
         public bool loop;
-        public bool isPlaying { get; private set; }
 
         public void Play()
         {
-            isPlaying = true;
             Debug.Log("Sound: " + (clip == null ? "none" : clip.name) + (loop ? " (loop)" : ""));
         }
 
         public void PlayOneShot(AudioClip shot) { Debug.Log("Sound: " + shot.name); }
-        public void Stop() { isPlaying = false; }
+        public void Stop() { }
     }
 }
