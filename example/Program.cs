@@ -4,8 +4,9 @@ using UnityEngine;
 
 /// <summary>
 /// The start: loads scene main, runs its first frames, then reads typed lines from standard input
-/// until quit, the end of input, or the game quits. Progress is kept in game.prefs.json beside
-/// the program, or in the file named by the first argument.
+/// until quit, the end of input, or the game quits, then writes the prefs as the player closing
+/// the game does. Progress is kept in game.prefs.json beside the program, or in the file named by
+/// the first argument.
 /// </summary>
 public static class Program
 {
@@ -19,5 +20,6 @@ public static class Program
             Console.WriteLine("> " + line);
             if (!Session.Execute(line)) break;
         }
+        PlayerPrefs.Save();
     }
 }

@@ -224,10 +224,12 @@ public class LevelTests
         Play.Start();
         Play.Lines("tap btnOption", "tap btnNext", "tap SoundEffect", "tap btnClose");
         Play.Level(1, 1);
-        Play.Lines("drag -1 1 1 1", "wait 10");
+        Play.Lines("drag -1 1 1 1", "wait 10", "key escape", "wait 0.2", "key escape", "wait 0.2");
+        Play.Lines("tap btnOption", "tap btnNext", "tap btnClose", "key escape", "tap btnOK");
         Play.Start(chooseLanguage: false, prefs: Play.PrefsPath);
+        Assert.True(StartScreen.Instance.MainContainer.activeSelf);
         Assert.Equal("3/27", StartScreen.Instance.lblStarCount.text);
-        Assert.Equal(ELanguage.VIETNAMESE, GameManager.Instance.Language);
+        Assert.Equal(ELanguage.CHINESE, GameManager.Instance.Language);
         Assert.Equal(1, GameManager.Instance.ListMaxLevels[0]);
         Assert.True(GameManager.Instance.ListUnlockedGroups[1]);
         Assert.False(SoundManager.Instance.IsPlaySoundEffects);

@@ -243,11 +243,12 @@ namespace UnityEngine
         public static void Quit()
         {
             isQuitting = true;
+            PlayerPrefs.Save();
             Debug.Log("Application.Quit");
         }
     }
 
-    /// <summary>Keys and values kept in one JSON file, written by Save.</summary>
+    /// <summary>Keys and values kept in one JSON file, written by Save (and on quit, as the engine does).</summary>
     public static class PlayerPrefs
     {
         static string path;
