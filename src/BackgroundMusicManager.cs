@@ -44,7 +44,8 @@ public class BackgroundMusicManager : MonoBehaviour
         if (IsFading)
         {
             FadeTime += Time.deltaTime;
-            if (FadeTime < 0)
+            // The frame that crosses 0 still belongs to the fade-out: its lerp reaches 0 there.
+            if (FadeTime - Time.deltaTime < 0)
             {
                 // Example: FadeTime -1.5 gives t 0.25, volume three quarters of
                 // NGUITools.soundVolume.

@@ -6,6 +6,8 @@ using UnityEngine;
 [RequireComponent(typeof(MeshRenderer))]
 public class ColliderToMesh : MonoBehaviour
 {
+	private Mesh cMesh;
+
 	void Start()
 	{
 		DrawMesh();
@@ -25,13 +27,15 @@ public class ColliderToMesh : MonoBehaviour
 		int totalverts = 0;
 		
 		PolygonCollider2D polyCollider = gameObject.GetComponent<PolygonCollider2D>();
-		totalverts = polyCollider.GetTotalPointCount();
+		totalverts = polyCollider.points.Length;
 		
 		MeshFilter meshFilter = GetComponent<MeshFilter>();
-		Mesh cMesh = new Mesh();
+		// The mesh built on the previous call is released, as the editor rebuilds every frame.
+		if (cMesh != null) DestroyImmediate(cMesh);
+		cMesh = new Mesh();
 		Vector2[] tempVerts = polyCollider.points;
 		Vector3[] Verts = new Vector3[totalverts];
-		// Only the first path's points are read, so totalverts assumes the collider has one path.
+		// Only the first path's points are read and meshed.
 		for (int i = 0; i < totalverts; ++i)
 		{
 			Vector2 vert = tempVerts[i];

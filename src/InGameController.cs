@@ -338,7 +338,7 @@ public class InGameController : MonoBehaviour
         {
             Utils.DoAction(() =>
             {
-                OnEndGame(false, false);
+                if (IsPlaying) OnEndGame(false, false);
             }, 4f);
         }
     }

@@ -61,10 +61,11 @@ public class KetQuaScreen : ScreenBase {
             GameManager.Instance.SaveResult();
         }
 
-        // Next is enabled inside a group while levels remain, or at a group's end when a later
-        // group is unlocked and this level was won.
+        // Next is enabled inside a group while unlocked levels remain, or at a group's end when a
+        // later group is unlocked and this level was won.
         btnNext.isEnabled = (InGameController.Instance.StarCount > 0 && GameManager.Instance.SelectedGroupLevel < GameManager.Instance.LastGroupLevelUnlocked)
-            || (GameManager.Instance.SelectedLevel < ConfigManager.Instance.ListGroupLevels[GameManager.Instance.SelectedGroupLevel].ListLevels.Count - 1);
+            || (GameManager.Instance.SelectedLevel < ConfigManager.Instance.ListGroupLevels[GameManager.Instance.SelectedGroupLevel].ListLevels.Count - 1
+                && GameManager.Instance.SelectedLevel < GameManager.Instance.ListMaxLevels[GameManager.Instance.SelectedGroupLevel]);
 
         // On the very last level of the last group, Next is hidden entirely.
         bool isLevelMax = GameManager.Instance.SelectedGroupLevel == ConfigManager.Instance.ListGroupLevels.Count - 1 &&
@@ -102,6 +103,8 @@ public class KetQuaScreen : ScreenBase {
         foreach(var star in ListStars)
         {
             star.gameObject.SetActive(false);
+            Destroy(star.GetComponent<TweenPosition>());
+            Destroy(star.GetComponent<TweenScale>());
         }
 
         // StarCount must not exceed the number of stars in ListStars or the position lists, which
@@ -110,7 +113,7 @@ public class KetQuaScreen : ScreenBase {
         {
             var star = ListStars[i];
             star.gameObject.SetActive(true);
-            // A new tween is added on every activation and these components are never removed.
+            // A new tween is added on every activation; the previous one goes when the stars are hidden.
             var tween_position = star.gameObject.AddComponent<TweenPosition>();
             tween_position.from = ListStarStartPositions[i];
             tween_position.to = ListStarEndPositions[i];

@@ -246,9 +246,9 @@ public class LightController : MonoBehaviour {
                     }
                 }
                 
-                // Only the hit directly after the mirror is checked, and the preview applies only
-                // when that hit is on the SliceLine layer.
-                RaycastHit2D slice_hit = hits[index + 1];
+                // Only the hit directly after the mirror (the mirror itself when none follows) is
+                // checked, and the preview applies only when that hit is on the SliceLine layer.
+                RaycastHit2D slice_hit = hits[Mathf.Min(index + 1, hits.Length - 1)];
                 if (slice_hit.collider.gameObject.layer == LayerMask.NameToLayer("SliceLine")) {
                     if (InGameController.Instance.SliceLine.ProcessPivot(start_point)) {
                         return hit_object;
@@ -276,12 +276,12 @@ public class LightController : MonoBehaviour {
             return hit_object;
         } else if (hit_object.layer == LayerMask.NameToLayer("Refract")) {
             // Physics2D reports each collider once, at its entry. To find the prism's exit, the
-            // code casts back from just before the next non-SliceLine hit. The first non-SliceLine
-            // hit of that back cast is the exit face, which becomes the next start point with the
-            // direction unchanged.
+            // code casts back from just before the next non-SliceLine hit, or from far along the ray
+            // when nothing lies beyond. The first non-SliceLine hit of that back cast is the exit
+            // face, which becomes the next start point with the direction unchanged.
             int index_refract = index + 1;
-            while (hits[index_refract].collider.gameObject.layer == LayerMask.NameToLayer("SliceLine")) { index_refract++; }
-            Vector3 hit_refract_point = hits[index_refract].point;
+            while (index_refract < hits.Length && hits[index_refract].collider.gameObject.layer == LayerMask.NameToLayer("SliceLine")) { index_refract++; }
+            Vector3 hit_refract_point = index_refract < hits.Length ? (Vector3)hits[index_refract].point : hit_point + dir * 1000f;
             
             RaycastHit2D[] hits_refract = Physics2D.RaycastAll(hit_refract_point - dir * 0.1f, -dir);
             int index_refract_exit = 0;

@@ -76,6 +76,8 @@ public class ScreenManager
                 GameObject.Destroy(screen.gameObject);
             }
         }
+        SCREENS.Clear();
+        CurrentScreen = GAME_SCREEN.None;
     }
 
     private ScreenBase LoadScreen(GAME_SCREEN screenName)

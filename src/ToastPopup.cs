@@ -15,9 +15,9 @@ public class ToastPopup : MonoBehaviour {
             Instance = popup.GetComponent<ToastPopup>();
         }
         Instance.gameObject.SetActive(true);
-        // The coroutine is started on GameManager, so it does not depend on the popup's own active
-        // state.
-        GameManager.Instance.StartCoroutine(Instance.CoShow(message));
+        // A toast still running is stopped, so its Hide does not cut the new message short.
+        Instance.StopAllCoroutines();
+        Instance.StartCoroutine(Instance.CoShow(message));
     }
 
     /// <summary>

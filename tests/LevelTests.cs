@@ -91,6 +91,7 @@ public class LevelTests
         Assert.Equal(GAME_SCREEN.KetQuaScreen, ScreenManager.Instance.CurrentScreen);
         Assert.Equal(0, Game.StarCount);
         Assert.Equal(0, GameManager.Instance.ListMaxLevels[0]);
+        Assert.False(KetQuaScreen.Instance.btnNext.isEnabled);
     }
 
     [Fact]
@@ -109,6 +110,13 @@ public class LevelTests
         output += Play.Lines("wait 4");
         Assert.Equal(GAME_SCREEN.KetQuaScreen, ScreenManager.Instance.CurrentScreen);
         Assert.Contains("Analytics GameOver: level=1-1, star=0, score=0", output);
+
+        // The last slice spent while the pot charges: the win that follows stands.
+        Play.Lines("tap btnRetry", "wait 0.2");
+        TutorialPopup.DestroyPopup();
+        output = Play.Lines("drag -1 1 1 1", "wait 1.5", "drag -1 -2 1 -2", "wait 0.3", "drag -1 -3 1 -3", "wait 10");
+        Assert.Equal(1, Game.StarCount);
+        Assert.Single(output.Split('\n'), line => line.StartsWith("Analytics GameOver"));
     }
 
     [Fact]
@@ -118,6 +126,15 @@ public class LevelTests
         Unlock(3);
         Play.Level(2, 1);
         Assert.Equal(new[] { "-7,0>-3.5,0 RED", "-2.5,0>-0.2,0 WHITE", "-0.2,0>-2.5,0 WHITE", "-3.5,0>-8,0 WHITE" }, Play.Beam());
+
+        // No walls, the pot aside: nothing behind the prism going back, nor behind the mirror
+        // while a cut across it is held.
+        Object.Destroy(Play.Find<BoxCollider2D>("WallLeft").gameObject);
+        Object.Destroy(Play.Find<BoxCollider2D>("WallRight").gameObject);
+        Game.ChauCay.transform.position = new Vector3(6, -3, 0);
+        string output = Play.Lines("wait 0.1", "drag -1 1 1 1");
+        Assert.DoesNotContain("Exception", output);
+        Assert.Equal(3, Play.Beam().Length);
     }
 
     [Fact]

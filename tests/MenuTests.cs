@@ -12,6 +12,11 @@ public class MenuTests
         Assert.Equal(GAME_SCREEN.StartScreen, ScreenManager.Instance.CurrentScreen);
         Assert.Equal(new[] { "ENGLISH", "TIẾNG VIỆT", "中文" }, StartScreen.Instance.ListButtonLanguages.Select(b => b.lblTittle.text));
         Assert.False(StartScreen.Instance.MainContainer.activeSelf);
+        // Scene main loaded again: the screens held from before are gone, fresh ones are loaded.
+        GameManager.Instance.Init();
+        ScreenManager.Instance.SetScreen(GAME_SCREEN.StartScreen);
+        Play.Lines("wait 0.1", "tap btnLanguage0", "wait 1.1", "tap btnOption");
+        Assert.Equal(GAME_SCREEN.OptionScreen, ScreenManager.Instance.CurrentScreen);
     }
 
     [Fact]
@@ -57,6 +62,7 @@ public class MenuTests
         Assert.Equal(0, music.volume);
         Play.Lines("tap BackgroundMusic", "wait 3");
         Assert.True(music.volume > 0 && music.volume < 1);
+        Assert.NotEqual(0, music.time);
         Play.Lines("wait 1.1");
         Assert.Equal(1, music.volume);
     }

@@ -139,6 +139,7 @@ namespace UnityEngine
         public static float Cos(float v) { return (float)Math.Cos(v); }
         public static float Sin(float v) { return (float)Math.Sin(v); }
         public static float Abs(float v) { return Math.Abs(v); }
+        public static int Min(int a, int b) { return Math.Min(a, b); }
         public static float Clamp01(float v) { return v < 0 ? 0 : v > 1 ? 1 : v; }
         public static float Lerp(float a, float b, float t) { return a + (b - a) * Clamp01(t); }
     }

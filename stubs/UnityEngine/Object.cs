@@ -407,7 +407,8 @@ namespace UnityEngine
                 Forget(go);
                 return;
             }
-            var component = (Component)obj;
+            var component = obj as Component;
+            if (component == null) { obj.destroyed = true; return; }
             if (component is Transform) return;
             var b = component as MonoBehaviour;
             if (b != null)

@@ -38,7 +38,6 @@ namespace UnityEngine
     public class PolygonCollider2D : Collider2D
     {
         public Vector2[] points = new Vector2[0];
-        public int GetTotalPointCount() { return points.Length; }
         internal override Vector2[] LocalPoints() { return points; }
     }
 
