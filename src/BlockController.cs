@@ -19,7 +19,7 @@ public class BlockController : MonoBehaviour
 	{
         if (MeshType == MeshType.MESH)
         {
-            MeshRenderer mesh_render = GetComponent<MeshRenderer>() as MeshRenderer;
+            MeshRenderer mesh_render = GetComponent<MeshRenderer>();
             Material material = Resources.Load("Misc/chanduong", typeof(Material)) as Material;
             mesh_render.material = material;
         }
@@ -35,7 +35,7 @@ public class BlockController : MonoBehaviour
             DestroyImmediate(GetComponent<SpriteRenderer>());
             gameObject.AddComponent<ColliderToMesh>();
 
-            MeshRenderer mesh_render = GetComponent<MeshRenderer>() as MeshRenderer;
+            MeshRenderer mesh_render = GetComponent<MeshRenderer>();
             Material material = Resources.Load("Misc/chanduong", typeof(Material)) as Material;
             mesh_render.material = material;
         }

@@ -24,10 +24,8 @@ public class ColliderToMesh : MonoBehaviour
 
 	private void DrawMesh()
 	{
-		int totalverts = 0;
-		
 		PolygonCollider2D polyCollider = gameObject.GetComponent<PolygonCollider2D>();
-		totalverts = polyCollider.points.Length;
+		int totalverts = polyCollider.points.Length;
 		
 		MeshFilter meshFilter = GetComponent<MeshFilter>();
 		// The mesh built on the previous call is released, as the editor rebuilds every frame.

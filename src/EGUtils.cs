@@ -10,14 +10,14 @@ public  static class EGUtils
     /// </summary>
     public static string Compress(string s)
     {
-        byte[] compressed  = LZ4.LZ4Codec.Wrap(System.Text.Encoding.UTF8.GetBytes(s));
+        byte[] compressed  = LZ4Codec.Wrap(Encoding.UTF8.GetBytes(s));
         return Convert.ToBase64String(compressed);
     }
     public static string Decompress(string s)
     {
         // Input that is not Base64 throws FormatException before Unwrap runs.
-        byte[] compressed = LZ4.LZ4Codec.Unwrap(Convert.FromBase64String(s));
-        return System.Text.Encoding.UTF8.GetString(compressed);
+        byte[] decompressed = LZ4Codec.Unwrap(Convert.FromBase64String(s));
+        return Encoding.UTF8.GetString(decompressed);
     }
 
     /// <summary>
@@ -30,13 +30,10 @@ public  static class EGUtils
 
     private static byte []encryptData(string data)
     {
-        byte[] hash;
         MD5 md5 = new MD5CryptoServiceProvider();
         UTF8Encoding encoder = new UTF8Encoding();
 
-        hash = md5.ComputeHash(encoder.GetBytes(data));
-
-        return hash;
+        return md5.ComputeHash(encoder.GetBytes(data));
     }
 
 }

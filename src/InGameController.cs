@@ -144,7 +144,7 @@ public class InGameController : MonoBehaviour
         var trail = SliceLineStart.transform.parent.GetComponentInChildren<TrailRenderer>();
         trail.sortingOrder = 5;
 
-        SliceImpactParticle.gameObject.SetActive(false);
+        SliceImpactParticle.SetActive(false);
 
         if (GameManager.Instance.SelectedGroupLevel == 0 && GameManager.Instance.SelectedLevel == 0)
         {
@@ -367,7 +367,7 @@ public class InGameController : MonoBehaviour
         }
 
         //SEND ANALYTICS
-        GameManager.Instance.SendAnalytics("GameOver", new System.Collections.Generic.Dictionary<string, object>()
+        GameManager.Instance.SendAnalytics("GameOver", new Dictionary<string, object>()
                                                         {
                                                             { "level", string.Format("{0}-{1}", 
                                                                 GameManager.Instance.SelectedGroupLevel + 1, GameManager.Instance.SelectedLevel + 1) },

@@ -38,8 +38,8 @@ public class MainScreen : ScreenBase {
     {
         lblLevel.text = string.Format("{0}-{1}", GameManager.Instance.SelectedGroupLevel + 1, GameManager.Instance.SelectedLevel + 1);
 
-        Menu2Gr.gameObject.SetActive(false);
-        MenuGr.gameObject.SetActive(true);
+        Menu2Gr.SetActive(false);
+        MenuGr.SetActive(true);
         // The energy and stars are only initialised when a map was actually loaded.
         if (InGameController.Instance.CurrentMap != null)
         {

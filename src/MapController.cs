@@ -12,11 +12,10 @@ public class MapController : MonoBehaviour {
     /// map data overrides these defaults.
     /// </summary>
     public MapController() {
-        List<int> ints = new List<int>();
-        ints.Add(10);
-        ints.Add(6);
-        ints.Add(3);
-        MaxSlice = ints;
+        MaxSlice = new List<int>();
+        MaxSlice.Add(10);
+        MaxSlice.Add(6);
+        MaxSlice.Add(3);
     }
 
     /// <summary>
@@ -53,7 +52,7 @@ public class MapController : MonoBehaviour {
             SpriteRenderer sr = srs[i];
             if (sr.gameObject.layer == LayerMask.NameToLayer("Reflect") || sr.gameObject.layer == LayerMask.NameToLayer("Refract")) {
                 sr.sortingOrder = 3;
-                GameObject converted = SpriteSlicer2D.ConvertSprite(sr);
+                SpriteSlicer2D.ConvertSprite(sr);
                 // Originals are collected here and destroyed only after every sprite in the array
                 // has been converted.
                 to_delete_objs.Add(sr.gameObject);

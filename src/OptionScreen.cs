@@ -18,8 +18,7 @@ public class OptionScreen : ScreenBase {
     public void OnNextClick()
     {
         // Cycles through every ELanguage value. This assumes the values are contiguous from 0.
-        System.Array arr = System.Enum.GetValues(typeof(ELanguage));
-        int max = arr.Length;
+        int max = System.Enum.GetValues(typeof(ELanguage)).Length;
         int lang = (int)GameManager.Instance.Language;
         int next_lang = (lang + 1) % max;
         GameManager.Instance.SetLanguage((ELanguage)next_lang, true);
@@ -28,8 +27,7 @@ public class OptionScreen : ScreenBase {
 
     public void OnPrevClick()
     {
-        System.Array arr = System.Enum.GetValues(typeof(ELanguage));
-        int max = arr.Length;
+        int max = System.Enum.GetValues(typeof(ELanguage)).Length;
         int lang = (int)GameManager.Instance.Language;
         // Adding max keeps the result non-negative when going back from the first language.
         int next_lang = (lang - 1 + max) % max;

@@ -129,7 +129,7 @@ public class SliceLineController : MonoBehaviour
     /// </summary>
     private void ProcessCanSlice()
     {
-        bool is_can_slice = IsCanSlice;
+        bool is_can_slice;
 
         if (ListAnchorTriggings.Count > 0)
         {
@@ -137,14 +137,11 @@ public class SliceLineController : MonoBehaviour
         }
         else if (HasSlicingObject)
         {
-            Vector3 o = InGameController.Instance.SliceLineStart.transform.position;
-            Vector3 p = InGameController.Instance.SliceLineEnd.transform.position;
-            Vector3 m = ListSliceHitPoints[0];
-            m.z = o.z;
-            Vector3 n = ListSliceHitPoints[1];
-            n.z = p.z;
+            Vector3 line_end = InGameController.Instance.SliceLineEnd.transform.position;
+            Vector3 end_hit = ListSliceHitPoints[1];
+            end_hit.z = line_end.z;
 
-            is_can_slice = (Vector3.Distance(n, p) > 0.11f);
+            is_can_slice = (Vector3.Distance(end_hit, line_end) > 0.11f);
         }
         else
         {
