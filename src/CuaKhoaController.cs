@@ -27,10 +27,10 @@ public class CuaKhoaController : MonoBehaviour
         }
 
         // Removing any running tween stops two tweens fighting when the state flips mid-animation.
-        TweenScale lts = Cua.GetComponent<TweenScale>();
-        if (lts)
+        TweenScale tween_scale = Cua.GetComponent<TweenScale>();
+        if (tween_scale)
         {
-            Destroy(lts);
+            Destroy(tween_scale);
         }
         StartCoroutine(CoAction(open));
     }

@@ -25,10 +25,10 @@ public  static class EGUtils
     /// </summary>
     public static string md5(string data)
     {
-        return BitConverter.ToString(encryptData(data)).Replace("-", string.Empty).ToLower();
+        return BitConverter.ToString(hashData(data)).Replace("-", string.Empty).ToLower();
     }
 
-    private static byte []encryptData(string data)
+    private static byte []hashData(string data)
     {
         MD5 md5 = new MD5CryptoServiceProvider();
         UTF8Encoding encoder = new UTF8Encoding();

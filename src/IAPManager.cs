@@ -150,16 +150,16 @@ public class IAPManager : MonoBehaviour, IStoreListener
 	}
 	public void Awake()
 	{
-		StandardPurchasingModule m_Module = StandardPurchasingModule.Instance();
-		m_Module.useFakeStoreUIMode = FakeStoreUIMode.StandardUser;
-		ConfigurationBuilder m_Builder = ConfigurationBuilder.Instance(m_Module);
-		m_Builder.Configure<IMicrosoftConfiguration> ().useMockBillingSystem = true;
+		StandardPurchasingModule module = StandardPurchasingModule.Instance();
+		module.useFakeStoreUIMode = FakeStoreUIMode.StandardUser;
+		ConfigurationBuilder builder = ConfigurationBuilder.Instance(module);
+		builder.Configure<IMicrosoftConfiguration> ().useMockBillingSystem = true;
 
-		m_Builder.Configure<IGooglePlayConfiguration>()
+		builder.Configure<IGooglePlayConfiguration>()
 			.SetPublicKey("YOUR_GOOGLE_PLAY_PUBLIC_KEY");
 
 		foreach(var item in productIds)
-			m_Builder.AddProduct(item, ProductType.NonConsumable, new IDs() {
+			builder.AddProduct(item, ProductType.NonConsumable, new IDs() {
 				{ item, AppleAppStore.Name },
 				{ item, GooglePlay.Name },
 			});
@@ -167,7 +167,7 @@ public class IAPManager : MonoBehaviour, IStoreListener
 		validator = new CrossPlatformValidator(GooglePlayTangle.Data(), AppleTangle.Data(), Application.bundleIdentifier);
 		
 		// Now we're ready to initialize Unity IAP.
-		UnityPurchasing.Initialize(this, m_Builder);
+		UnityPurchasing.Initialize(this, builder);
 	}
 
 	private void OnTransactionsRestored (bool success)

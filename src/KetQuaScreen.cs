@@ -92,8 +92,8 @@ public class KetQuaScreen : ScreenBase {
         // so a score of 100 shows 3 at i = 1.
         for(int i = 0; i <= 30; i++)
         {
-            int num = i * score / 30;
-            ScoreLabel.text = num.ToString();
+            int current_score = i * score / 30;
+            ScoreLabel.text = current_score.ToString();
             yield return null;
         }
     }

@@ -219,10 +219,10 @@ public class LightController : MonoBehaviour {
             // The slice preview runs only while this exact mirror is the first slicing object and
             // both slice endpoints are set.
             if (InGameController.Instance.SliceLine.IsCanSlice && InGameController.Instance.SliceLine.HasSlicingObject && hit_object == InGameController.Instance.SliceLine.ListSlicingObjects[0] && InGameController.Instance.SliceLine.ListSliceHitPoints[0] != Utils.MAX_VECTOR3 && InGameController.Instance.SliceLine.ListSliceHitPoints[1] != Utils.MAX_VECTOR3) {
-                Vector3 temp1 = InGameController.Instance.SliceLine.ListSliceHitPoints[0];
-                Vector3 p1 = new Vector3(temp1.x, temp1.y, start_point.z);
-                Vector3 temp2 = InGameController.Instance.SliceLine.ListSliceHitPoints[1];
-                Vector3 p2 = new Vector3(temp2.x, temp2.y, start_point.z);
+                Vector3 slice_hit_point_0 = InGameController.Instance.SliceLine.ListSliceHitPoints[0];
+                Vector3 p1 = new Vector3(slice_hit_point_0.x, slice_hit_point_0.y, start_point.z);
+                Vector3 slice_hit_point_1 = InGameController.Instance.SliceLine.ListSliceHitPoints[1];
+                Vector3 p2 = new Vector3(slice_hit_point_1.x, slice_hit_point_1.y, start_point.z);
 
                 ReflectController reflect = hit_object.GetComponent<ReflectController>();
                 if (reflect.ListArchors.Count > 0) {

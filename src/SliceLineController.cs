@@ -81,13 +81,13 @@ public class SliceLineController : MonoBehaviour
     {
         StartPoint = start_point;
         EndPoint = end_point;
-        Vector3 w = end_point - start_point;
+        Vector3 direction = end_point - start_point;
 
-        if (w.magnitude > 0)
+        if (direction.magnitude > 0)
         {
             // Scale divides the length by 0.8, so a 2.4-unit drag gives x scale 3.
-            transform.localScale = new Vector3(w.magnitude / 0.8f, 1, 1);
-            transform.right = w.normalized;
+            transform.localScale = new Vector3(direction.magnitude / 0.8f, 1, 1);
+            transform.right = direction.normalized;
 
             Renderer renderer_ = GetComponent<Renderer>();
             if (renderer_ != null)
@@ -167,12 +167,12 @@ public class SliceLineController : MonoBehaviour
     /// </summary>
     public bool ProcessPivot(Vector3 light_start)
     {
-        Vector2 cur_vector = GetComponent<BoxCollider2D>().offset;
+        Vector2 current_offset = GetComponent<BoxCollider2D>().offset;
 
         if (Vector3.Distance(light_start, ListPivots[0].transform.position) < Vector3.Distance(light_start, ListPivots[1].transform.position))
         {
             // Unity's Vector2 == compares approximately, so small float drift still matches.
-            if (cur_vector == new Vector2(0.4f, 0.02f))
+            if (current_offset == new Vector2(0.4f, 0.02f))
             {
                 return false;
             }
@@ -181,7 +181,7 @@ public class SliceLineController : MonoBehaviour
         }
         else
         {
-            if (cur_vector == new Vector2(0.4f, -0.02f))
+            if (current_offset == new Vector2(0.4f, -0.02f))
             {
                 return false;
             }
