@@ -37,7 +37,7 @@ public class BackgroundManager : MonoBehaviour
         // offset and reset the tint.
         if (index == BackgroundIndex)
         {
-            // Random offset in -650..650 local units, in steps scaled by 10.
+            // Random offset in -650..650 local units.
             Background.transform.localPosition = new Vector3(Random.Range(-65f, 65f) * 10f, 0, 0);
             Background.GetComponent<UISprite>().color = Color.white;
             return;

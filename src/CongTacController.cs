@@ -10,7 +10,7 @@ public class CongTacController : MonoBehaviour
 
 	public List<CuaKhoaController> ListCuaKhoas { get; set; }
 	/// <summary>
-	/// Counts overlapping beams so the switch closes only when the last one leaves.
+	/// Counts overlapping pieces so the switch closes only when the last one leaves.
 	/// </summary>
 	int ColliderCount = 0;
 

@@ -89,8 +89,7 @@ public class IntroScreen : ScreenBase {
     }
 
     /// <summary>
-    /// A tap skips the intro. The coroutine keeps running and later calls SetScreen again, which
-    /// does nothing if the start screen is still current.
+    /// A tap skips the intro. Leaving the screen deactivates it, which stops the coroutine.
     /// </summary>
     void OnClick()
     {

@@ -21,8 +21,8 @@ public class ToastPopup : MonoBehaviour {
     }
 
     /// <summary>
-    /// Slides in from y 52 to -48 in 0.3 s, holds for 1.5 s, slides from -60 to 60 in 0.3 s, then
-    /// hides. The whole toast lasts about 2.1 s.
+    /// Slides in from y 52 to -48 in 0.3 s, stays until 1.5 s have passed, slides from -60 to 60 in
+    /// 0.3 s, then hides. The whole toast lasts about 1.8 s.
     /// </summary>
     private IEnumerator CoShow(string message) {
         lblMessage.text = message;
