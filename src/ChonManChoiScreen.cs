@@ -69,7 +69,7 @@ public class ChonManChoiScreen : ScreenBase {
         // Each chapter is 600 units wide, offset by half. For example, x = -900 gives offsetX =
         // -1200 and index 2.
         float offsetX = ScrollView.transform.localPosition.x - 300f;
-        int index = (int)(offsetX / -(600));
+        int index = (int)(offsetX / -600);
 
         // SetGroup runs only when the page under the view changes, not every frame.
         if(GameManager.Instance.SelectedGroupLevel != index)
