@@ -219,7 +219,7 @@ public class InGameController : MonoBehaviour
             SliceLineEnd.SetActive(true);
             SliceLineEnd.transform.position = new Vector3(StartPoint.x, StartPoint.y, depth);
 
-            DestroyGuideLight();
+            HideGuideLight();
         }
         if (Input.GetMouseButton(0))
         {
@@ -251,7 +251,7 @@ public class InGameController : MonoBehaviour
             SliceLine.gameObject.SetActive(false);
             SliceLineEnd.SetActive(false);
 
-            DestroyGuideLight();
+            HideGuideLight();
         }
     }
 
@@ -318,7 +318,7 @@ public class InGameController : MonoBehaviour
         HasSliced = true;
         SliceCount++;
 
-        DestroyGuideLight();
+        HideGuideLight();
 
         if (CurrentMap != null)
         {
@@ -390,7 +390,7 @@ public class InGameController : MonoBehaviour
         LightController.gameObject.SetActive(false);
     }
 
-    public void DestroyGuideLight()
+    public void HideGuideLight()
     {
         LightController.GuideLight.SetActive(false);
 

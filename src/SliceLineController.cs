@@ -148,11 +148,11 @@ public class SliceLineController : MonoBehaviour
             is_can_slice = false;
         }
 
-        // The guide light is destroyed on every blocked check, but the colour changes only when
+        // The guide light is hidden on every blocked check, but the colour changes only when
         // the state flips.
         if (!is_can_slice)
         {
-            InGameController.Instance.DestroyGuideLight();
+            InGameController.Instance.HideGuideLight();
         }
 
         if (is_can_slice != IsCanSlice)
@@ -201,7 +201,7 @@ public class SliceLineController : MonoBehaviour
 
         if (!IsCanSlice)
         {
-            InGameController.Instance.DestroyGuideLight();
+            InGameController.Instance.HideGuideLight();
         }
     }
 }
